@@ -335,6 +335,7 @@ public class GameManager : MonoBehaviour
         StartCoroutine(HealthDown());
         StartCoroutine(IncreaseDistance());
         StartCoroutine(ChargingPuff());
+        ApplyHatCardAbility();
 
         spawner.StartSpawnObject();
         CheckStartBoostOn();

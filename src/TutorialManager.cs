@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TutorialManager : MonoBehaviour
+{
+    public static bool puffTutorial;
+}
