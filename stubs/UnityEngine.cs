@@ -74,11 +74,12 @@ namespace UnityEngine
                     if (behaviour.enabled && behaviour.gameObject.activeSelf)
                         behaviour.Call("Update");
 
+                Routine[] resuming = routines.ToArray();
                 foreach (KeyValuePair<float, Action> timer in timers.ToArray())
                     if (timer.Key <= time && timers.Remove(timer))
                         timer.Value();
 
-                foreach (Routine routine in routines.ToArray())
+                foreach (Routine routine in resuming)
                     if (routine.owner.gameObject.activeSelf && (routine.realtime ? realTime : time) >= routine.until)
                         routine.Step();
             }
