@@ -289,7 +289,7 @@ public class GameManager : MonoBehaviour
     {
         SoundManager.Instance.ExplosionSound();
 
-        GameObject explodeEff = Instantiate(explosionEffect[explosionNum], spawnPos, Quaternion.identity) as GameObject;
+        GameObject explodeEff = Instantiate(explosionEffect[explosionNum], spawnPos, Quaternion.identity);
 
         Destroy(explodeEff, 2f);
 
@@ -601,7 +601,7 @@ public class GameManager : MonoBehaviour
             // gate is passed.
             if (distance >= nextGateDistance[tempGateLevel] - 15f)
             {
-                GameObject go = Instantiate(levelFlag, new Vector3(11f, minY + 1.5f, 0f), Quaternion.identity) as GameObject;
+                Instantiate(levelFlag, new Vector3(11f, minY + 1.5f, 0f), Quaternion.identity);
                 tempGateLevel++;
             }
 
@@ -1036,8 +1036,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = 0; i < 3; i++)
             {
-                int tempRandom = UnityEngine.Random.Range(0, 17);
-                cardManager.ApplyCardAbility(tempRandom);
+                cardManager.ApplyCardAbility(UnityEngine.Random.Range(0, 17));
             }
 
         }

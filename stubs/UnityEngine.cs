@@ -136,16 +136,16 @@ namespace UnityEngine
         public string name;
         internal bool destroyed;
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject source = (GameObject)original;
+            GameObject source = original as GameObject;
             GameObject copy = new GameObject(source.name + "(Clone)");
             copy.activeSelf = source.activeSelf;
             copy.transform.position = position;
             foreach (Component component in source.components)
                 if (!(component is Transform))
                     copy.Add((Component)component.MemberwiseClone());
-            return copy;
+            return copy as T;
         }
 
         public static void Destroy(Object obj, float t = 0f)
